@@ -44,7 +44,7 @@ namespace DataToPdf.Utils
                     {
                         ISheet sheet = wk.GetSheetAt(sheetIndex);// 取出第一个表单(Sheet).
                         IEnumerator rows = sheet.GetRowEnumerator();
-                        IRow hssfRow = sheet.GetRow(0); // 第一行通常为表头
+                        IRow hssfRow = sheet.GetRow(sheet.FirstRowNum); // 第一行通常为表头
                                                         // 获取表头内容行.
                         int cellCount = hssfRow.LastCellNum;
                         for (int j = 0; j < cellCount; j++)
@@ -55,6 +55,12 @@ namespace DataToPdf.Utils
                                 // Header texts become lower-case column names. A duplicate name
                                 // throws, and the catch turns that into a null result.
                                 dt.Columns.Add(cell.ToString().ToLower());
+                            }
+                            else
+                            {
+                                // A missing header cell still gets a column (default name), so
+                                // cell j stays in column j.
+                                dt.Columns.Add();
                             }
                         }
                         for (int i = (sheet.FirstRowNum + 1); i <= sheet.LastRowNum; i++)

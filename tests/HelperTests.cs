@@ -65,6 +65,35 @@ namespace DataToPdf.Utils.Tests
         }
 
         [Fact]
+        public void ExcelToDataTable_HeaderWithMissingCellOrOnLaterRow()
+        {
+            string file = Workbook("gap.xlsx", sheet =>
+            {
+                sheet.GetRow(0).RemoveCell(sheet.GetRow(0).GetCell(1));
+                IRow row = sheet.CreateRow(1);
+                row.CreateCell(0).SetCellValue("Bob");
+                row.CreateCell(1).SetCellValue("x");
+                row.CreateCell(2).SetCellValue(3);
+            }, "Name", "", "AGE");
+
+            DataTable dt = NPOIExcelHelper.ExcelToDataTable(file);
+
+            Assert.Equal(new[] { "name", "Column1", "age" }, dt.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal(new object[] { "Bob", "x", "3" }, dt.Rows[0].ItemArray);
+
+            file = Workbook("later.xlsx", sheet =>
+            {
+                sheet.CreateRow(1).CreateCell(0).SetCellValue("Bob");
+                sheet.ShiftRows(0, 1, 2);
+            }, "Name");
+
+            dt = NPOIExcelHelper.ExcelToDataTable(file);
+
+            Assert.Equal("name", dt.Columns[0].ColumnName);
+            Assert.Equal(new object[] { "Bob" }, dt.Rows.Cast<DataRow>().Single().ItemArray);
+        }
+
+        [Fact]
         public void ExcelToDataTable_GivesNullOnFailure()
         {
             Assert.Null(NPOIExcelHelper.ExcelToDataTable(Path.Combine(dir, "missing.xlsx")));
