@@ -10,7 +10,7 @@ namespace DataToPdf.Utils
             // A null object is written with the contract of object.
             DataContractSerializer bf = new DataContractSerializer(obj == null ? typeof(object) : obj.GetType());// 建立序列化物件.
             // FileMode.Create replaces an existing file.
-            Stream fStream = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.None);
+            using Stream fStream = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.None);
             bf.WriteObject(fStream, obj); // 序列化
             fStream.Close();
         }
@@ -19,7 +19,7 @@ namespace DataToPdf.Utils
         {
             // T must match the contract the file was written with, or ReadObject throws.
             DataContractSerializer bf = new DataContractSerializer(typeof(T));//建立序列化物件
-            Stream fStream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
+            using Stream fStream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
             T obj = (T)bf.ReadObject(fStream);//反序列化
             fStream.Close();
             return obj;
