@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -43,7 +42,6 @@ namespace DataToPdf.Utils
                     if (wk != null)
                     {
                         ISheet sheet = wk.GetSheetAt(sheetIndex);// 取出第一个表单(Sheet).
-                        IEnumerator rows = sheet.GetRowEnumerator();
                         IRow hssfRow = sheet.GetRow(sheet.FirstRowNum); // 第一行通常为表头
                                                         // 获取表头内容行.
                         int cellCount = hssfRow.LastCellNum;
