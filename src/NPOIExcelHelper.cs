@@ -42,12 +42,12 @@ namespace DataToPdf.Utils
                     if (wk != null)
                     {
                         ISheet sheet = wk.GetSheetAt(sheetIndex);// 取出第一个表单(Sheet).
-                        IRow hssfRow = sheet.GetRow(sheet.FirstRowNum); // 第一行通常为表头
+                        IRow headerRow = sheet.GetRow(sheet.FirstRowNum); // 第一行通常为表头
                                                         // 获取表头内容行.
-                        int cellCount = hssfRow.LastCellNum;
+                        int cellCount = headerRow.LastCellNum;
                         for (int j = 0; j < cellCount; j++)
                         {
-                            ICell cell = hssfRow.GetCell(j);
+                            ICell cell = headerRow.GetCell(j);
                             if (cell != null)
                             {
                                 // Header texts become lower-case column names. A duplicate name
@@ -63,20 +63,20 @@ namespace DataToPdf.Utils
                         }
                         for (int i = (sheet.FirstRowNum + 1); i <= sheet.LastRowNum; i++)
                         {
-                            IRow hssfRow1 = sheet.GetRow(i);
+                            IRow row = sheet.GetRow(i);
                             DataRow dataRow = dt.NewRow();
                             // FirstCellNum is negative for a row with no cells, so such rows and
                             // missing rows add nothing to the table.
-                            if (hssfRow1 != null && hssfRow1.FirstCellNum >= 0)
+                            if (row != null && row.FirstCellNum >= 0)
                             {
                                 // Cells at or beyond the header's LastCellNum are ignored.
-                                for (int j = hssfRow1.FirstCellNum; j < cellCount; j++)
+                                for (int j = row.FirstCellNum; j < cellCount; j++)
                                 {
-                                    if (hssfRow1.GetCell(j) != null)
+                                    if (row.GetCell(j) != null)
                                     {
                                         // Each value is stored as the cell's display string. For
                                         // example, cell 2 goes into column 2.
-                                        dataRow[j] = hssfRow1.GetCell(j).ToString();
+                                        dataRow[j] = row.GetCell(j).ToString();
                                     }
                                 }
                                 dt.Rows.Add(dataRow);
